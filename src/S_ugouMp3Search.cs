@@ -26,6 +26,8 @@ namespace SougouMp3Search
 
 		public Mp3Search()
 		{
+			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+			wc.Encoding = Encoding.GetEncoding("GB2312");
 		}
 
         public string[] GetPageURIsByDword(string dWord, int page)
