@@ -111,25 +111,37 @@ namespace SougouMp3Search
 
             int sIndex = 0, eIndex = 0;
 
-            eIndex = msg.IndexOf("歌名：<a", eIndex);
-            sIndex = msg.IndexOf(">", eIndex);
-            eIndex = msg.IndexOf("</a", sIndex);
-            results.Name = msg.Substring(sIndex + 1, eIndex - sIndex - 1);
+            sIndex = msg.IndexOf("歌名：<a", eIndex);
+            if (sIndex != -1)
+            {
+                sIndex = msg.IndexOf(">", sIndex);
+                eIndex = msg.IndexOf("</a", sIndex);
+                results.Name = msg.Substring(sIndex + 1, eIndex - sIndex - 1);
+            }
 
-            eIndex = msg.IndexOf("歌手：<a", eIndex);
-            sIndex = msg.IndexOf(">", eIndex);
-            eIndex = msg.IndexOf("</a", sIndex);
-            results.Author  = msg.Substring(sIndex + 1, eIndex - sIndex - 1);
+            sIndex = msg.IndexOf("歌手：<a", eIndex);
+            if (sIndex != -1)
+            {
+                sIndex = msg.IndexOf(">", sIndex);
+                eIndex = msg.IndexOf("</a", sIndex);
+                results.Author  = msg.Substring(sIndex + 1, eIndex - sIndex - 1);
+            }
 
             sIndex = msg.IndexOf("格式：", eIndex);
-            eIndex = msg.IndexOf("</td>", sIndex);
-            results.Type = msg.Substring(sIndex + 3, eIndex - sIndex - 3);
+            if (sIndex != -1)
+            {
+                eIndex = msg.IndexOf("</td>", sIndex);
+                results.Type = msg.Substring(sIndex + 3, eIndex - sIndex - 3);
+            }
 
             sIndex = msg.IndexOf("大小：", eIndex);
-            eIndex = msg.IndexOf("</td>", sIndex);
-            results.Size = msg.Substring(sIndex + 3, eIndex - sIndex - 3);
+            if (sIndex != -1)
+            {
+                eIndex = msg.IndexOf("</td>", sIndex);
+                results.Size = msg.Substring(sIndex + 3, eIndex - sIndex - 3);
+            }
 
-            while (sIndex != -1)
+            while (true)
             {
                 sIndex = msg.IndexOf("http://", eIndex);
                 if (sIndex == -1)

@@ -11,13 +11,14 @@ namespace SougouMp3Search.Stubs
         const int PageSize = 2;
         static readonly Encoding Gb2312 = CodePagesEncodingProvider.Instance.GetEncoding("GB2312");
 
-        // name, singer, format, size, then the download links
+        // name, singer, format, size (a page leaves out an empty singer or size), then the download links
         static readonly string[][] Songs =
         {
             new[] { "晴天", "周杰伦", "mp3", "5.2M", "http://down.example.com/1.mp3", "http://mirror.example.com/1.mp3" },
             new[] { "七里香", "周杰伦", "wma", "4.8M", "http://down.example.com/2.wma" },
             new[] { "夜曲", "周杰伦", "mp3", "4.1M", "http://down.example.com/3.mp3" },
-            new[] { "红豆", "王菲", "mp3", "3.9M", "http://down.example.com/4.mp3", "http://mirror.example.com/4.mp3" }
+            new[] { "红豆", "王菲", "mp3", "3.9M", "http://down.example.com/4.mp3", "http://mirror.example.com/4.mp3" },
+            new[] { "无名曲", "", "mp3", "", "http://down.example.com/5.mp3" }
         };
 
         public static void Main(string[] args)
@@ -67,7 +68,7 @@ namespace SougouMp3Search.Stubs
 
         static string Song(string[] song)
         {
-            string html = "<td>歌名：<a>" + song[0] + "</a></td><td>歌手：<a>" + song[1] + "</a></td><td>格式：" + song[2] + "</td><td>大小：" + song[3] + "</td>\n";
+            string html = "<td>歌名：<a>" + song[0] + "</a></td>" + (song[1] == "" ? "" : "<td>歌手：<a>" + song[1] + "</a></td>") + "<td>格式：" + song[2] + "</td>" + (song[3] == "" ? "" : "<td>大小：" + song[3] + "</td>") + "\n";
             for (int i = 4; i < song.Length; i++)
                 html += "<a href=\"" + song[i] + "\">下载</a>\n";
             return html;

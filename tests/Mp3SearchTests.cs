@@ -26,6 +26,10 @@ public class Mp3SearchTests
         Assert.Single(songs);
         Assert.Equal("夜曲 周杰伦 mp3 4.1M down.so?gid=3", songs[0].Name + " " + songs[0].Author + " " + songs[0].Type + " " + songs[0].Size + " " + songs[0].PageURI);
         Assert.Equal(new[] { "http://down.example.com/3.mp3" }, songs[0].DownloadURI.ToArray());
+
+        songs = new Mp3Search().GetListByDword("无名", 1);
+        Assert.Equal("无名曲  mp3 ", songs[0].Name + " " + songs[0].Author + " " + songs[0].Type + " " + songs[0].Size);
+        Assert.Equal(new[] { "http://down.example.com/5.mp3" }, songs[0].DownloadURI.ToArray());
     }
 
     [Fact]
