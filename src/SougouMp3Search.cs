@@ -104,10 +104,7 @@ namespace SougouMp3Search
             Mp3Struck results = new Mp3Struck();
             results.PageURI = downURI;
 
-            string msg = "";
-            
-                msg=wc.DownloadString("http://mp3.sogou.com/"+downURI);
-           
+            string msg = wc.DownloadString("http://mp3.sogou.com/"+downURI);
 
             int sIndex = 0, eIndex = 0;
 
